@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class TutorialCollusion : MonoBehaviour {
+
+    public int TutorialIdx;
+    public static GameObject LastTrigger;
+
+    void OnCollisionEnter(Collision col)
+    {
+        // Skips the checkpoint touched last so repeated contacts don't replay its video.
+        if(LastTrigger != this.gameObject)
+            if (col.gameObject.CompareTag("Player"))
+            {
+                GameManagerTutorial.i.OnTutorialCollusion(TutorialIdx);
+            }
+        // Set on any collision, even a non-player one.
+        LastTrigger = this.gameObject;
+    }
+}
