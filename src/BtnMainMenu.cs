@@ -10,7 +10,7 @@ public class BtnMainMenu : MonoBehaviour
 
     public void On_BtnMainMenu()
         {
-            Network.socket.Close();
+            Network.i.socket.Close();
         // The one second delay gives the socket close time before the scene is replaced.
         Invoke("loadmainmenu", 1f);
     }

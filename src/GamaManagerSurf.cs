@@ -1,14 +1,6 @@
-using mino;
-using HUF.Utils.Runtime.Ads;
-using HUF.Utils.Runtime.Configs;
-using CaldaLor.Mim;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
-using HUF.Utils.Runtime;
-using CaldaLor.Mim.Configurations;
 using System;
-using CaldaLor;
 
 
 public class GamaManagerSurf : MonoBehaviour, IGameManager 

@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Facebook.Unity;
 using GoogleMobileAds.Api;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 
 #pragma warning disable 0162

@@ -27,7 +27,7 @@ public class LevelManager : MonoBehaviour
             // the current one.
             if (sceneName != loadedLevel)
             {
-                Network.socket.Close();
+                Network.i.socket.Close();
                 loadedLevel = sceneName;
 
                 // The active scene is reloaded first so the layout added next sits on a fresh

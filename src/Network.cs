@@ -2,7 +2,6 @@ using SocketIO;
 using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using GameJolt.API;
 using System;
 using UnityEngine.SceneManagement;
 /// <summary>
@@ -25,6 +24,17 @@ public class Network : MonoBehaviour
     /// Set in Awake, so it points at the most recently awakened instance.
     /// </summary>
     public static Network i;    
+    // The room joined, under the name GameState gives it.
+    public static string activeRoomLevel
+    {
+        get { return GameState.ServerMapIsim; }
+        set { GameState.ServerMapIsim = value; }
+    }
+    // The level part of the room: "r5/l2" gives "l2".
+    public static string activeLevel
+    {
+        get { return activeRoomLevel.Substring(activeRoomLevel.IndexOf('/') + 1); }
+    }
     private string rank_str;
     private string nick;
     private int rank_id;
@@ -450,11 +460,12 @@ public class Network : MonoBehaviour
         socket.Emit("playerinfo", data);
     }
 
-    void ConnectToRoom(string room)
+    public void ConnectToRoom(string room)
     {
         try
         {
             Debug.Log("ConnectToRoom: " + room);
+            activeRoomLevel = room;
             JSONObject data = new JSONObject(JSONObject.Type.OBJECT);
             data.AddField("room", room);
             socket.Emit("joinroom", data);
@@ -463,6 +474,20 @@ public class Network : MonoBehaviour
         {
             Debug.LogError(ex.Message);
         }
+    }
+
+    void RankGuncelle()
+    {
+        SendPlayerInfo();
+    }
+
+    /// <summary>
+    /// Joins the room of the map now in play.
+    /// </summary>
+    public void MapChanged()
+    {
+        serverMapIsim = GameState.GetServerMapIsim(GameState.OyunMode.ToString(), GameState.mapIdx.ToString(), 0, OyunSeviye.Easy);
+        ConnectToRoom(serverMapIsim);
     }
 
     /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using GameJolt.API;
 using System;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

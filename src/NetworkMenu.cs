@@ -1,12 +1,10 @@
 using System;
-using SimpleJSON;
 using SocketIO;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using UnityEngine.Advertisements;
 
 public class NetworkMenu : MonoBehaviour
 {

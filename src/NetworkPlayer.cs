@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameJolt.API;
 /// <summary>
 /// Remote player avatar: eases toward the last received transform and hides itself while no new
 /// position arrives.

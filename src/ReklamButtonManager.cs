@@ -2,7 +2,6 @@ using System;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Advertisements;
 
 public class ReklamButtonManager : MonoBehaviour
 {
@@ -62,6 +61,11 @@ public class ReklamButtonManager : MonoBehaviour
         gma.rewardBasedVideo.OnAdFailedToLoad += this.RewardBasedVideo_OnAdFailedToLoad;
         gma.rewardBasedVideo.OnAdRewarded += this.RewardBasedVideo_OnAdRewarded;
         gma.rewardBasedVideo.OnAdClosed += this.RewardBasedVideo_OnAdClosed;
+
+        gma.RequestInterstitial();
+        gma.interstitial.OnAdClosed += this.Interstitial_OnAdClosed;
+        gma.interstitial.OnAdFailedToLoad += this.Interstitial_OnAdFailedToLoad;
+        gma.interstitial.OnAdLoaded += this.Interstitial_OnAdLoaded;
     }
     
     public void ShowInterstitial()

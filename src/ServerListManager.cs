@@ -3,8 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using SocketIO;
-using GameJolt.API;
-using GameJolt.API.Objects;
 using UnityEngine.SceneManagement;
 /// <summary>
 /// Opens one socket per entry in servers, pings them all, and once pinged enough picks the lowest

@@ -15,5 +15,6 @@ public class TranslateTextController : MonoBehaviour
 
     public void Translate()
     {
+        GetComponent<Text>().text = Managers.TranslateManager.getTranslation(TranslationKey);
     }
 }

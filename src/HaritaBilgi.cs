@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class HaritaBilgi : MonoBehaviour
+{
+    public Material[] SurfHaritaSkybox;
+}

@@ -1,0 +1,4 @@
+public static class Managers
+{
+    public static TranslateManager TranslateManager;
+}

@@ -1,0 +1,5 @@
+public enum OyunMode
+{
+    Surf,
+    Showcase
+}

@@ -1,0 +1,4 @@
+public static class Prefs
+{
+    public static string ServerNick = "Player";
+}
