@@ -208,7 +208,7 @@ public static class Scenes
         for (int r = 1; r <= 4; r++)
         {
             BtnGame btn = Add<BtnGame>("btnGame r" + r, container);
-            btn.roomlevel = "r" + r + "/l" + r;
+            btn.roomlevel = "r" + r + "/l" + (r + 1) / 2;
             btn.txt_name = Txt("txt_name", btn.gameObject);
             btn.txt_players = Txt("txt_players", btn.gameObject);
         }
