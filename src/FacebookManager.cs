@@ -23,10 +23,7 @@ public class FacebookManager : MonoBehaviour
         }
         GameState.FB = this;
         DontDestroyOnLoad(gameObject);
-    }
-
-    void Start()
-    {
+        // Filled before any Start, so score panels find the table.
         if (FB.IsLoggedIn)
         {
             GirisYapildi(null);

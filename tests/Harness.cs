@@ -20,7 +20,7 @@ public static class Host
     static bool registered;
     public static readonly ConcurrentQueue<string> Logs = new ConcurrentQueue<string>();
 
-    public static void Load(string scene, int port = 0, string room = "r1/l1")
+    public static void Load(string scene, int port = 0, Action setup = null)
     {
         if (!registered)
         {
@@ -33,7 +33,7 @@ public static class Host
         GameState.mapIdx = -1;
         GameState.randomMap = false;
         GameState.OyunMode = OyunMode.Surf;
-        GameState.ServerMapIsim = room;
+        GameState.ServerMapIsim = "r1/l1";
         GameState.ServerScore = 0;
         GameState.internetConnection = true;
         GameState.RemoveAdsActive = false;
@@ -43,6 +43,7 @@ public static class Host
         ServerListManager.AutoSelectServer = true;
         ServerListManager.SelectedServerName = "local";
         ServerListManager.SelectedServerAdress = Scenes.Address(port);
+        setup?.Invoke();
         SceneManager.LoadScene(scene);
         EngineHost.Frame(0.02f);
     }

@@ -25,7 +25,7 @@ public class MultiplayerTests : IClassFixture<ServerFixture>
 
     void Game(string room)
     {
-        Host.Load("game 1", port, room);
+        Host.Load("game 1", port, () => GameState.ServerMapIsim = room);
         Host.Until(() => Network.i && Network.i.socket.IsConnected && Txt("txt_room").text == "\"" + room + "\"");
     }
 
@@ -217,7 +217,7 @@ public class MultiplayerTests : IClassFixture<ServerFixture>
         using Peer one = new Peer(port), two = new Peer(port);
         one.Emit("joinroom", new { room = "r13/l1" });
         two.Emit("joinroom", new { room = "r13/l1" });
-        Host.Load("game 1", port, "r13/l1");
+        Host.Load("game 1", port, () => GameState.ServerMapIsim = "r13/l1");
         Host.Until(() => Host.Logged("OnDc"));
         Assert.False(Network.i.socket.IsConnected);
         Assert.Contains("full", ScoreBoardManager.i.txtInfo.text);
