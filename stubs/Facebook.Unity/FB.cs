@@ -57,7 +57,8 @@ namespace Facebook.Unity
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, WWWForm formData = null)
         {
-            callback?.Invoke(Answer(query, method, formData));
+            Result answer = Answer(query, method, formData);
+            callback?.Invoke(answer);
         }
 
         static Result Answer(string query, HttpMethod method, WWWForm form)
