@@ -213,6 +213,11 @@ public static class Scenes
             btn.txt_players = Txt("txt_players", btn.gameObject);
         }
         Add<BtnMainMenu>("BtnMainMenu");
+        ScoreBoard();
+    }
+
+    static void ScoreBoard()
+    {
         ScoreBoardManager board = Add<ScoreBoardManager>("ScoreBoard");
         board.replaceImages = Enumerable.Range(0, 5).Select(i => new Sprite { name = "rank " + i }).ToArray();
         board.txtInfo = Txt("txtInfo");
@@ -247,6 +252,7 @@ public static class Scenes
         for (int i = 0; i < 12; i++) surf.SurfBaslangiclar[i].position = new Vector3(i * 100, 5, 0);
         gm.baslangicIsaretleri = surf.SurfBaslangiclar.Select(t => t.gameObject).ToArray();
         NetworkObject(player);
+        ScoreBoard();
 
         FBGameSkorPanel panel = Add<FBGameSkorPanel>("FBGameSkorPanel");
         panel.gameObject.AddComponent<Animator>();
