@@ -29,6 +29,18 @@ public class MultiplayerTests : IClassFixture<ServerFixture>
         Host.Until(() => Network.i && Network.i.socket.IsConnected && Txt("txt_room").text == "\"" + room + "\"");
     }
 
+    /// <summary>The game in room, and a second player there at (5, 1, 5).</summary>
+    Peer PeerInGame(string room, out NetworkPlayer remote)
+    {
+        Game(room);
+        Peer peer = new Peer(port);
+        peer.Emit("joinroom", new { room });
+        peer.Emit("move", new { x = 5, y = 1, z = 5, ry = 0, rw = 1 });
+        Host.Until(() => Object.FindObjectOfType<NetworkPlayer>());
+        remote = Object.FindObjectOfType<NetworkPlayer>();
+        return peer;
+    }
+
     [Fact]
     public void ServerListPingsEachServerAndPicksTheLowestAverage()
     {
@@ -37,7 +49,8 @@ public class MultiplayerTests : IClassFixture<ServerFixture>
         Text best = Txt("txt_bestserver");
         BtnServerList dead = Object.FindObjectsOfType<BtnServerList>().First(b => b.txt_name.text == "dead");
         var seen = new System.Collections.Generic.HashSet<string>();
-        Host.Until(() => seen.Add(best.text) && best.text.StartsWith("best server"));
+        // Near real time, so that no two pongs land between two checks of the count.
+        Host.Until(() => { seen.Add(best.text); return best.text.StartsWith("best server"); }, 0.01f);
         Assert.Contains("selecting best server in 5 ...", seen);
         Assert.Contains("selecting best server in 1 ...", seen);
         Assert.Matches(@"^best server: live with \d+\.\d\d avg ping$", best.text);
@@ -143,12 +156,7 @@ public class MultiplayerTests : IClassFixture<ServerFixture>
     [Fact]
     public void PlayersInOneRoomSeeEachOthersMoves()
     {
-        Game("r9/l1");
-        using Peer peer = new Peer(port);
-        peer.Emit("joinroom", new { room = "r9/l1" });
-        peer.Emit("move", new { x = 5, y = 1, z = 5, ry = 0, rw = 1 });
-        Host.Until(() => Object.FindObjectOfType<NetworkPlayer>());
-        NetworkPlayer remote = Object.FindObjectOfType<NetworkPlayer>();
+        using Peer peer = PeerInGame("r9/l1", out NetworkPlayer remote);
         Assert.Equal(new Vector3(5, 1, 5), remote.transform.position);
         peer.Emit("move", new { x = 7, y = 1, z = 5, ry = 0, rw = 1 });
         Host.Until(() => remote.targetPos.x == 7);
@@ -165,17 +173,14 @@ public class MultiplayerTests : IClassFixture<ServerFixture>
         Host.For(1);
         Assert.Equal(sent, peer.Got.Count(g => g.name == "playersPos"));
         Assert.Matches(@"^ping: \d+\.\d\d$", Txt("txt_ping").text);
+        Network.i.ConnectToRoom("r99/l1");
+        Host.Until(() => !remote.gameObject.activeSelf);
     }
 
     [Fact]
     public void RemotePlayersHideWhenIdleOrGoneAndShowTheirInfo()
     {
-        Game("r10/l1");
-        using Peer peer = new Peer(port);
-        peer.Emit("joinroom", new { room = "r10/l1" });
-        peer.Emit("move", new { x = 5, y = 1, z = 5, ry = 0, rw = 1 });
-        Host.Until(() => Object.FindObjectOfType<NetworkPlayer>());
-        NetworkPlayer remote = Object.FindObjectOfType<NetworkPlayer>();
+        using Peer peer = PeerInGame("r10/l1", out NetworkPlayer remote);
         peer.Emit("playerinfo", new { nick = "peer", rank_str = "Gumus", rank_id = 2, score = 150 });
         Host.Until(() => remote.txtNick.text == "peer");
         Assert.True(remote.imgRank.gameObject.activeSelf);
@@ -200,10 +205,10 @@ public class MultiplayerTests : IClassFixture<ServerFixture>
         peer.Emit("joinroom", new { room = "r12/l1" });
         string me = Network.i.thisPlayerId;
         System.Func<int> infos = () => peer.Got.Count(g => g.name == "playersinfo" && g.data.GetProperty("res").TryGetProperty(me, out _));
-        Host.Until(() => infos() > 0);
-        int before = infos();
-        Host.For(10.5f, 0.1f);
-        Assert.Equal(before + 1, infos());
+        Host.Until(() => infos() > 1);
+        float first = Time.time;
+        Host.Until(() => infos() > 2, 0.02f);
+        Assert.InRange(Time.time - first, 9.5f, 10.5f);
 
         Network.i.SendLevelComplete("averyveryverylongnick", 3, 75.4f);
         Network.i.SendLevelComplete("quick", 1, 0.4f);

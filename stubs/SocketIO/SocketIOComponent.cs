@@ -51,7 +51,7 @@ namespace SocketIO
                 Path = address.AbsolutePath.TrimEnd('/'),
                 Transport = SocketIOClient.Common.TransportProtocol.WebSocket,
                 Reconnection = false,
-                ConnectionTimeout = TimeSpan.FromSeconds(5)
+                ConnectionTimeout = TimeSpan.FromSeconds(10)
             });
             client = c;
             c.OnConnected += (s, e) => Queue(c, "open", new JSONObject(JSONObject.Type.OBJECT));
