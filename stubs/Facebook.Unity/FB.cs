@@ -22,7 +22,7 @@ namespace Facebook.Unity
     }
 
     public interface IGraphResult : IResult { }
-    public interface IShareResult : IResult { string PostId { get; } }
+    public interface IShareResult : IResult { }
     public interface ILoginResult : IResult { }
 
     class Result : IGraphResult, IShareResult, ILoginResult
@@ -30,7 +30,6 @@ namespace Facebook.Unity
         public string RawResult { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; }
         public string Error { get; set; }
-        public string PostId { get; set; }
         public Result(Dictionary<string, object> answer, string error = null)
         {
             ResultDictionary = answer;
@@ -106,7 +105,7 @@ namespace Facebook.Unity
                 { "link", contentURL.AbsoluteUri }, { "title", contentTitle }, { "description", contentDescription },
                 { "picture", photoURL?.AbsoluteUri }
             };
-            callback?.Invoke(new Result(post) { PostId = Guid.NewGuid().ToString("N") });
+            callback?.Invoke(new Result(post));
         }
     }
 }

@@ -55,7 +55,6 @@ namespace SocketIO
             });
             client = c;
             c.OnConnected += (s, e) => Queue(c, "open", new JSONObject(JSONObject.Type.OBJECT));
-            c.OnDisconnected += (s, reason) => Queue(c, "close", new JSONObject(JSONObject.Type.OBJECT));
             c.OnAny((name, ctx) =>
             {
                 JSONObject data;
