@@ -12,6 +12,10 @@ public class ReklamButtonManager : MonoBehaviour
     /// True from a granted reward until the 30 second reset.
     /// </summary>
     private bool odulVerildi = false;
+    /// <summary>
+    /// True once ReklamIste has added the rewarded video handlers.
+    /// </summary>
+    private bool odulAbone = false;
 
     private GoogleMobileAdsDemoScript gma
     {
@@ -24,6 +28,14 @@ public class ReklamButtonManager : MonoBehaviour
     private void OnEnable()
     {
         Log("ReklamButtonManager OnEnable");
+        // Puts back the handlers that OnDisable removed when the object is enabled again.
+        if (odulAbone)
+        {
+            gma.rewardBasedVideo.OnAdLoaded += this.RewardBasedVideo_OnAdLoaded;
+            gma.rewardBasedVideo.OnAdFailedToLoad += this.RewardBasedVideo_OnAdFailedToLoad;
+            gma.rewardBasedVideo.OnAdRewarded += this.RewardBasedVideo_OnAdRewarded;
+            gma.rewardBasedVideo.OnAdClosed += this.RewardBasedVideo_OnAdClosed;
+        }
     }
 
     void Start()
@@ -46,8 +58,8 @@ public class ReklamButtonManager : MonoBehaviour
     void OnDisable()
     {
         Log("ReklamButtonManager OnDisable");
-        // The rewarded video object is a shared singleton, so handlers added in ReklamIste must be
-        // removed here or they stay attached after this object is disabled.
+        // The rewarded video object is a shared singleton, so its handlers must be removed here
+        // or they stay attached after this object is disabled.
         gma.rewardBasedVideo.OnAdLoaded -= this.RewardBasedVideo_OnAdLoaded;
         gma.rewardBasedVideo.OnAdFailedToLoad -= this.RewardBasedVideo_OnAdFailedToLoad;
         gma.rewardBasedVideo.OnAdRewarded -= this.RewardBasedVideo_OnAdRewarded;
@@ -61,6 +73,7 @@ public class ReklamButtonManager : MonoBehaviour
         gma.rewardBasedVideo.OnAdFailedToLoad += this.RewardBasedVideo_OnAdFailedToLoad;
         gma.rewardBasedVideo.OnAdRewarded += this.RewardBasedVideo_OnAdRewarded;
         gma.rewardBasedVideo.OnAdClosed += this.RewardBasedVideo_OnAdClosed;
+        odulAbone = true;
 
         gma.RequestInterstitial();
         gma.interstitial.OnAdClosed += this.Interstitial_OnAdClosed;

@@ -86,6 +86,7 @@ public class SocialAdsTests
     [Fact]
     public void AdButtonsRequestShowAndDestroyAds()
     {
+        RewardBasedVideoAd.Instance.Destroy();
         Host.Load("Menu");
         Host.For(1.1f);
         GoogleMobileAdsDemoScript gma = GoogleMobileAdsDemoScript.i;
@@ -152,6 +153,12 @@ public class SocialAdsTests
         reklam.ShowInterstitial();
         Host.Until(() => !reklam.btnInst.activeSelf);
         Host.Until(() => reklam.btnInst.activeSelf);
+
+        // Disabled and enabled again, the manager still hears the rewarded video.
+        reklam.gameObject.SetActive(false);
+        reklam.gameObject.SetActive(true);
+        GoogleMobileAdsDemoScript.i.RequestRewardBasedVideo();
+        Host.Until(() => reklam.btnReward.activeSelf);
     }
 
     [Fact]
