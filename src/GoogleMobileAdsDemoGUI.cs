@@ -63,7 +63,7 @@ public class GoogleMobileAdsDemoGUI : MonoBehaviour
         Rect btn2Rect = new Rect(columnOnePosition, 0.225f * Screen.height, buttonWidth, buttonHeight);
         if (GUI.Button(btn2Rect, "Destroy\nBanner"))
         {
-            gma.bannerView.Destroy();
+            gma.bannerView?.Destroy();
         }
 
         // Position and create the third button
@@ -83,7 +83,7 @@ public class GoogleMobileAdsDemoGUI : MonoBehaviour
         Rect btn5Rect = new Rect(columnOnePosition, 0.75f * Screen.height, buttonWidth, buttonHeight);
         if (GUI.Button(btn5Rect, "Destroy\nInterstitial"))
         {
-            gma.interstitial.Destroy();
+            gma.interstitial?.Destroy();
         }
 
         // Position and create the first button of the second column
@@ -97,7 +97,7 @@ public class GoogleMobileAdsDemoGUI : MonoBehaviour
         Rect btn7Rect = new Rect(columnTwoPosition, 0.225f * Screen.height, buttonWidth, buttonHeight);
         if (GUI.Button(btn7Rect, "Destroy Native\nExpress Ad"))
         {
-            gma.nativeExpressAdView.Destroy();
+            gma.nativeExpressAdView?.Destroy();
         }
 
         // Position and create the third button of the second column

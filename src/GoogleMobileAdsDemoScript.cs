@@ -254,7 +254,7 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour
 
 	public void ShowInterstitial()
 	{
-		if (interstitial.IsLoaded())
+		if (interstitial != null && interstitial.IsLoaded())
 		{
 			interstitial.Show();
 		}
