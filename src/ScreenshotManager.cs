@@ -71,6 +71,7 @@ public class ScreenshotManager : MonoBehaviour {
       screenTexture.Apply ();
       
       byte[] dataToSave = screenTexture.EncodeToPNG();
+      Destroy(screenTexture);
       if (loadingGoster)
       {
          GameState.LoadingManager.Text = "Uploading screenshot, please wait.";
@@ -97,11 +98,12 @@ public class ScreenshotManager : MonoBehaviour {
       
       print("ImageUploadCallback: " + result);
 
-      object id = result.ResultDictionary["id"];
+      object id;
+      result.ResultDictionary.TryGetValue("id", out id);
 
       // Fetching the photo's images needs the id from this upload, so sharing the link must wait
-      // for this callback.
-      if (linkidePaylas)
+      // for this callback; a failed upload has no id and shares nothing.
+      if (linkidePaylas && id != null)
       {
          FB.API(string.Format("{0}?fields=album,images", id), HttpMethod.GET, PhotoUrlAlindi);
       }

@@ -135,6 +135,7 @@ namespace UnityEngine
         static void DestroyNow(Object o)
         {
             if (!o) return;
+            if (!(o is Component) && !(o is GameObject)) { o.destroyed = true; return; }
             if (o is Component c && !(o is Transform))
             {
                 Retire(c);
