@@ -56,7 +56,8 @@ public class NetworkPlayer : MonoBehaviour
     void Update()
     {
         // Unity's Vector3 == is approximate, so tiny changes in the target count as no movement.
-        if (targetPos == lastPos) { return; }
+        // A still target is eased to until the avatar stands on it, turned as it is.
+        if (targetPos == lastPos && transform.position == targetPos && transform.rotation == targetRot) { return; }
 
         playerModel.SetActive(true);
 
