@@ -52,12 +52,15 @@ public class OnlineSayManager : MonoBehaviour
             if (listMapOnline.ContainsKey(item.ServerMapIsimKontrol))
             {
                 int onlinesay = listMapOnline[item.ServerMapIsimKontrol];
-                // A count of zero leaves the panel as it was; only a map missing from the
-                // dictionary hides it.
+                // A count of zero hides the panel, as does a map missing from the dictionary.
                 if (onlinesay > 0)
                 {
                     item.txt_onlinesay.text = onlinesay.ToString() + " Players";
                     item.gameObject.SetActive(true);
+                }
+                else
+                {
+                    item.gameObject.SetActive(false);
                 }
             }
             else
