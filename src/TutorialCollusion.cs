@@ -12,8 +12,8 @@ public class TutorialCollusion : MonoBehaviour {
             if (col.gameObject.CompareTag("Player"))
             {
                 GameManagerTutorial.i.OnTutorialCollusion(TutorialIdx);
+                // Set on the player's contact only, so other objects skip no step.
+                LastTrigger = this.gameObject;
             }
-        // Set on any collision, even a non-player one.
-        LastTrigger = this.gameObject;
     }
 }

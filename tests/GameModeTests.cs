@@ -96,13 +96,15 @@ public class GameModeTests : IClassFixture<ServerFixture>
         Touch(checkpoints[1], Player);
         Assert.False(tutorial.vp.isPlaying);
         Touch(checkpoints[2], new GameObject("box"));
-        Touch(checkpoints[2], Player);
         Assert.False(tutorial.vp.isPlaying);
+        Touch(checkpoints[2], Player);
+        Assert.Same(tutorial.vc[2], tutorial.vp.clip);
+        tutorial.OnBtnCloseClicked();
 
         Player.transform.position = new Vector3(0, -100, 0);
         tutorial.Olay_OyuncuDustu(null, null);
-        Assert.Equal(tutorial.baslangiclar[1].position, Player.transform.position);
-        Touch(checkpoints[1], Player);
+        Assert.Equal(tutorial.baslangiclar[2].position, Player.transform.position);
+        Touch(checkpoints[2], Player);
         Assert.True(tutorial.vp.isPlaying);
 
         Touch(checkpoints.First(c => c.TutorialIdx == -1), Player);
