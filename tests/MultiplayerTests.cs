@@ -206,8 +206,12 @@ public class MultiplayerTests : IClassFixture<ServerFixture>
         string me = Network.i.thisPlayerId;
         System.Func<int> infos = () => peer.Got.Count(g => g.name == "playersinfo" && g.data.GetProperty("res").TryGetProperty(me, out _));
         Host.Until(() => infos() > 1);
+        // Timed at the sender, so the network's delay does not count.
+        System.Func<int> sends = () => Host.Logs.Count(l => l == "SendPlayerInfo");
+        int sent = sends();
+        Host.Until(() => sends() > sent, 0.02f);
         float first = Time.time;
-        Host.Until(() => infos() > 2, 0.02f);
+        Host.Until(() => sends() > sent + 1, 0.02f);
         Assert.InRange(Time.time - first, 9.5f, 10.5f);
 
         Network.i.SendLevelComplete("averyveryverylongnick", 3, 75.4f);
