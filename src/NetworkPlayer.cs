@@ -57,7 +57,7 @@ public class NetworkPlayer : MonoBehaviour
     {
         // Unity's Vector3 == is approximate, so tiny changes in the target count as no movement.
         // A still target is eased to until the avatar stands on it, turned as it is.
-        if (targetPos == lastPos && transform.position == targetPos && transform.rotation == targetRot) { return; }
+        if (targetPos == lastPos && transform.position == targetPos && Quaternion.Angle(transform.rotation, targetRot) == 0) { return; }
 
         playerModel.SetActive(true);
 
