@@ -98,7 +98,7 @@ public class GoogleMobileAdsDemoScript : MonoBehaviour
 	void Awake()
 	{
 		// Singleton
-		if (!(bool)i)
+		if (!i)
 		{
 			i = this;
 			DontDestroyOnLoad(gameObject);

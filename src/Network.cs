@@ -105,7 +105,7 @@ public class Network : MonoBehaviour
         try
         {
             string msg = e.data["msg"].str;
-            float time = (float)e.data["time"].n;
+            float time = e.data["time"].n;
             bool hide = e.data["hide"].b;
             ScoreBoardManager.i.InfoGoster(msg, time, hide);
 
@@ -126,7 +126,7 @@ public class Network : MonoBehaviour
             // A missing field makes the indexer fail, and the catch below logs it, so a malformed
             // message is dropped whole.
             string nick = e.data["res"]["nick"].str;
-            float time = (float)e.data["res"]["time"].n;
+            float time = e.data["res"]["time"].n;
             int score = (int)e.data["res"]["score"].n;
             ScoreBoardManager.i.MultiLevelSonuAyarla(nick, time, score);
 

@@ -78,7 +78,7 @@ public class NetworkMainMenu : MonoBehaviour
         try
         {
             string msg = e.data["msg"].str;
-            float time = (float)e.data["time"].n;
+            float time = e.data["time"].n;
             bool hide = e.data["hide"].b;
             MainMenuScript.i.InfoGoster(msg, time, hide);
 

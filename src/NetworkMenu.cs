@@ -88,7 +88,7 @@ public class NetworkMenu : MonoBehaviour
             var orderByRoomSorted = from entry in orderByRoom orderby entry.Value descending select entry;
             foreach (KeyValuePair<string, int> item in orderByRoomSorted)
             {
-                GameObject newBtnGo = (GameObject)Instantiate(btnGame);
+                GameObject newBtnGo = Instantiate(btnGame);
                 newBtnGo.transform.SetParent(pnlListGamesContent.transform);        // parent set in order to the localScale and localPosition changes
                 BtnGameMenu newBtnComponent = newBtnGo.GetComponent<BtnGameMenu>();
                 // Reparenting keeps the world scale, which can leave the button scaled by the
@@ -134,7 +134,7 @@ public class NetworkMenu : MonoBehaviour
             var orderByRoomSorted = from entry in orderByRoom orderby entry.Value descending select entry;
             foreach (KeyValuePair<string, int> item in orderByRoomSorted)
             {
-                GameObject newBtnGo = (GameObject)Instantiate(btnGame);
+                GameObject newBtnGo = Instantiate(btnGame);
                 newBtnGo.transform.SetParent(pnlListGamesContent.transform);        // parent set in order to the localScale and localPosition changes
                 BtnGameMenu newBtnComponent = newBtnGo.GetComponent<BtnGameMenu>();
                 newBtnComponent.gameObject.transform.localScale = new Vector3(1, 1, 1);
@@ -176,7 +176,7 @@ public class NetworkMenu : MonoBehaviour
             var orderByRoomSorted = from entry in orderByRoom orderby entry.Value descending select entry;
             foreach (KeyValuePair<string, int> item in orderByRoomSorted)
             {
-                GameObject newBtnGo = (GameObject)Instantiate(btnGame);
+                GameObject newBtnGo = Instantiate(btnGame);
                 newBtnGo.transform.SetParent(pnlListGamesContent.transform);        // parent set in order to the localScale and localPosition changes
                 BtnGameMenu newBtnComponent = newBtnGo.GetComponent<BtnGameMenu>();
                 newBtnComponent.gameObject.transform.localScale = new Vector3(1, 1, 1);
