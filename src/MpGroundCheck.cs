@@ -42,8 +42,7 @@ public class MpGroundCheck : MonoBehaviour {
         // Parameters are set only once the Animator is initialized.
         if (anim.isInitialized)
         {
-            bool val = GameState.OyunMode == OyunMode.Surf ? true : false;
-            anim.SetBool("isSurfMode", val);
+            anim.SetBool("isSurfMode", GameState.OyunMode == OyunMode.Surf);
             anim.SetBool("isRunning", isRunning);
             anim.SetBool("isJumping", isJumping);
         }

@@ -147,13 +147,12 @@ public class Network : MonoBehaviour
 
         try
         {
-            foreach (string key in e.data["res"].keys)
+            foreach (string id in e.data["res"].keys)
             {
-                string id = key;
-                string nick = e.data["res"][key]["nick"].str;
-                string rank_str = e.data["res"][key]["rank_str"].str;
-                int rank_id = (int)e.data["res"][key]["rank_id"].n;
-                int score = (int)e.data["res"][key]["score"].n;
+                string nick = e.data["res"][id]["nick"].str;
+                string rank_str = e.data["res"][id]["rank_str"].str;
+                int rank_id = (int)e.data["res"][id]["rank_id"].n;
+                int score = (int)e.data["res"][id]["score"].n;
 
                 Debug.Log(id);
                 Debug.Log(nick);

@@ -39,12 +39,10 @@ public class ScreenshotManager : MonoBehaviour {
    private void PhotoUrlAlindi(IGraphResult result)
    {
       print("apiGetPhotoCallback: " + result);
-      string raw = result.RawResult;
 
       // Takes the first entry of the returned images list and uses its source URL as the link
       // picture.
       var images = result.ResultDictionary["images"] as List<object>;
-      string str = images[0].ToString();
       var ismir = images[0] as Dictionary<string, object>;
       string photoUrl = ismir["source"] as string;
       LinkPaylas(photoUrl);

@@ -76,9 +76,7 @@ public class ServerListManager : MonoBehaviour
         txt_bestserver.text = "selecting best server in " + (pingcount - maxping).ToString() + " ...";
         foreach (BtnServerList item in serverlist)
         {
-            string itemname = item.txt_name.text;
-            string itemurl = item.socket.url;
-            Debug.Log(item.txt_name.text + " " + item.pingsay + " " + item.avgping + " " + itemurl);
+            Debug.Log(item.txt_name.text + " " + item.pingsay + " " + item.avgping + " " + item.socket.url);
 
         }
         if (maxping==pingcount)
@@ -88,14 +86,12 @@ public class ServerListManager : MonoBehaviour
             // keep list order.
             BtnServerList best = serverlist.Where(srv => srv.pingsay>0).OrderBy(srv => srv.avgping).First();
 
-            string bestname = best.txt_name.text;
-            string bestadress = best.socket.url;
             // Stopped before the scene load so the check does not fire again.
             CancelInvoke();
             txt_bestserver.text = "best server: "+best.txt_name.text +" with "+ best.avgping.ToString("0.00") + " avg ping";
             // Stored in statics so the choice survives the scene change.
-            SelectedServerAdress = bestadress;
-            SelectedServerName = bestname;
+            SelectedServerAdress = best.socket.url;
+            SelectedServerName = best.txt_name.text;
             SceneManager.LoadScene("mpmenu");
         }
 

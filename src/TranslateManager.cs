@@ -41,8 +41,7 @@ public class TranslateManager : MonoBehaviour
         Text[] allTexts = FindObjectsOfType<Text>();
         foreach (Text item in allTexts)
         {
-            Text txt = item.GetComponent<Text>();
-            Debug.Log("Translate: " + txt.text);
+            Debug.Log("Translate: " + item.text);
         }
     }
 
