@@ -59,8 +59,8 @@ public class FBGameSkorPanel : MonoBehaviour
       {
          if (sm != null)
          {
-            int ucBosuSkor = sm.Score;
-            int sira = fb.SiraBelirle(ucBosuSkor); // Skorun kacinci siraya girecegi
+            int anlikSkor = sm.Score;
+            int sira = fb.SiraBelirle(anlikSkor); // Skorun kacinci siraya girecegi
             int hedef = sira;
             // Never aim higher than the stored best rank, so the player is compared with the
             // friend just above their best.
@@ -78,7 +78,7 @@ public class FBGameSkorPanel : MonoBehaviour
             FBKisi hedefKisi = fb.FBArkadaslar[fbIndis];
             txtName.text = hedefKisi.isim;
 
-            int fark = hedefKisi.score - ucBosuSkor;
+            int fark = hedefKisi.score - anlikSkor;
 
             // Only a change after the first update, and not within 5 seconds of the last one,
             // re-queries scores and replays the out animation.

@@ -27,17 +27,17 @@ public class OnlineSayManager : MonoBehaviour
         listPnlOnlineSay = new List<PnlOnlineSay>();
         // FindObjectsOfTypeAll also returns inactive objects, so panels hidden at start are still
         // found.
-        PnlOnlineSay[] allPlayers = Resources.FindObjectsOfTypeAll<PnlOnlineSay>();
-        Debug.Log("InfoBas2: "+ allPlayers.Length);
-        foreach (PnlOnlineSay prefab in allPlayers)
+        PnlOnlineSay[] allPanels = Resources.FindObjectsOfTypeAll<PnlOnlineSay>();
+        Debug.Log("InfoBas2: "+ allPanels.Length);
+        foreach (PnlOnlineSay panel in allPanels)
         {
             // Reload runs first so ServerMapIsimKontrol is filled before the empty-key filter.
             // Panels without a key are never tracked.
-            prefab.Reload();
-            if (!string.IsNullOrEmpty(prefab.ServerMapIsimKontrol))
+            panel.Reload();
+            if (!string.IsNullOrEmpty(panel.ServerMapIsimKontrol))
             {
-                listPnlOnlineSay.Add(prefab);
-                prefab.gameObject.SetActive(false);//HIDE THEM
+                listPnlOnlineSay.Add(panel);
+                panel.gameObject.SetActive(false);//HIDE THEM
             }
         }
         Debug.Log("InfoBas3: "+listPnlOnlineSay.Count);

@@ -43,8 +43,8 @@ public class ScreenshotManager : MonoBehaviour {
       // Takes the first entry of the returned images list and uses its source URL as the link
       // picture.
       var images = result.ResultDictionary["images"] as List<object>;
-      var ismir = images[0] as Dictionary<string, object>;
-      string photoUrl = ismir["source"] as string;
+      var image = images[0] as Dictionary<string, object>;
+      string photoUrl = image["source"] as string;
       LinkPaylas(photoUrl);
    }
 
