@@ -16,7 +16,6 @@ namespace Facebook.Unity
 
     public interface IResult
     {
-        string RawResult { get; }
         IDictionary<string, object> ResultDictionary { get; }
         string Error { get; }
     }
